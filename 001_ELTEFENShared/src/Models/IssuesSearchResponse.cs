@@ -1,0 +1,7 @@
+namespace ELTEFEN.Shared.Models;
+
+internal class IssuesSearchResponse
+{
+    public required ResponsePaging Paging { get; set; }
+    public required Issue[] Issues { get; set; }
+}

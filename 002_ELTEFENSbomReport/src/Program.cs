@@ -1,0 +1,14 @@
+/*
+ * Starts the CLI with GenerateCommand as its single default command.
+ */
+using Spectre.Console.Cli;
+using ELTEFEN.SbomReport;
+
+class Program
+{
+    static void Main(string[] args)
+    {
+        var app = new CommandApp<GenerateCommand>();
+        app.Run(args);
+    }
+}

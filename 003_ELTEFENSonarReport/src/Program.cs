@@ -1,0 +1,14 @@
+/*
+ * Entry point: parses the arguments into GenerateSettings and runs GenerateCommand as the only
+ * command.
+ */
+using Spectre.Console.Cli;
+
+static class Program
+{
+    static void Main(string[] args)
+    {
+        var app = new CommandApp<ELTEFEN.SonarReport.GenerateCommand>();
+        app.Run(args);
+    }
+}
