@@ -11,7 +11,7 @@ namespace ELTEFEN.SbomReport;
 
 internal class GenerateCommand : AsyncCommand<GenerateSettings>
 {
-    protected override async Task<int> ExecuteAsync(CommandContext context, GenerateSettings settings, CancellationToken cancellationToken)
+    public override async Task<int> ExecuteAsync(CommandContext context, GenerateSettings settings, CancellationToken cancellationToken)
     {
         string? dir = Path.GetDirectoryName(settings.OutputFile);
         if (dir is not null)

@@ -23,5 +23,5 @@ public class BaseSettings : CommandSettings
         ["Validation direction"] = "Marie MARTIN - Directeur Général",
     };
 
-    public ColorPalette ColorPalette { get; init; } = new();
+    public Models.ColorPalette ColorPalette { get; init; } = new();
 }

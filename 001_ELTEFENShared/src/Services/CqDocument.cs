@@ -8,7 +8,7 @@ namespace ELTEFEN.Shared.Services;
 public class CqDocument(
     string reference,
     string title,
-    ColorPalette colorPalette,
+    Models.ColorPalette colorPalette,
     string[] applications,
     IReadOnlyDictionary<string, string> extraMetadata)
 {

@@ -10,7 +10,7 @@ public sealed class DependencyCheckReport
     {
         return Dependencies
             .SelectMany(d => d.Vulnerabilities
-                .Where(v => v.MapSeverity() >= ELTEFEN.Shared.Models.Severity.Medium)
+                .Where(v => v.MapSeverity() >= ELTEFEN.Shared.Models.Severity.MEDIUM)
                 .Select(v => v.ToIssue(d.FileName, projectId, maxDescriptionLength, falsePositive: false)));
     }
 
@@ -25,7 +25,7 @@ public sealed class DependencyCheckReport
     {
         return Dependencies
             .SelectMany(d => d.SuppressedVulnerabilities
-                .Where(v => v.MapSeverity() >= ELTEFEN.Shared.Models.Severity.Medium && !string.IsNullOrWhiteSpace(v.Notes))
+                .Where(v => v.MapSeverity() >= ELTEFEN.Shared.Models.Severity.MEDIUM && !string.IsNullOrWhiteSpace(v.Notes))
                 .Select(v => v.ToIssue(d.FileName, projectId, maxDescriptionLength, falsePositive: true)));
     }
 }

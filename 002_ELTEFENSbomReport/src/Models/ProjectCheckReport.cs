@@ -7,7 +7,7 @@
  * name.
  */
 using System.Text.RegularExpressions;
-using ELTEFEN.Shared;
+using ELTEFEN.Shared.Models;
 
 namespace ELTEFEN.SbomReport.Models;
 
@@ -49,11 +49,15 @@ public sealed class VulnerabilityDto
   public DependencyCheckIssue ToIssue(string fileName, string projectId, int? maxDescriptionLength, bool falsePositive = false)
     => new ()
     {
+      Key = $"{fileName}|{Name}",
       Project = projectId,
+      Component = fileName,
+      Rule = $"owasp:{Name}",
+      Message = "",
       FileName = Sanitize(fileName) is {Length:>0} sFileName ? sFileName : "",
       Reference = Sanitize(Name) is {Length: >0} sName ? sName : "",
       ReferenceComment = BuildComment(maxDescriptionLength),
-      Severity = MapSeverity(),
+      Impacts = [new() { SoftwareQuality = SoftwareQuality.SECURITY, Severity = MapSeverity() }],
       FalsePositive = falsePositive,
       Notes = Notes
     };
@@ -71,25 +75,25 @@ public sealed class VulnerabilityDto
 
     // Only the first non-null text is tested, so a Severity of "UNKNOWN" is not replaced by the
     // CVSS base severity and falls through to the score.
-    if (baseSeverity is "CRITICAL") return ELTEFEN.Shared.Severity.Critical;
-    if (baseSeverity is "HIGH") return ELTEFEN.Shared.Severity.High;
-    if (baseSeverity is "MEDIUM" or "MODERATE") return ELTEFEN.Shared.Severity.Medium;
-    if (baseSeverity is "LOW") return ELTEFEN.Shared.Severity.Low;
+    if (baseSeverity is "CRITICAL") return ELTEFEN.Shared.Models.Severity.BLOCKER;
+    if (baseSeverity is "HIGH") return ELTEFEN.Shared.Models.Severity.HIGH;
+    if (baseSeverity is "MEDIUM" or "MODERATE") return ELTEFEN.Shared.Models.Severity.MEDIUM;
+    if (baseSeverity is "LOW") return ELTEFEN.Shared.Models.Severity.LOW;
 
     //sinon fallback CVSS score
     var score = Cvssv3?.BaseScore;
-    // A score of 7.5 maps to High, 9.0 to Critical, 4.0 to Medium, and exactly 0 to Info.
+    // A score of 7.5 maps to HIGH, 9.0 to BLOCKER, 4.0 to MEDIUM, and exactly 0 to INFO.
     if (score is { } v)
     {
-      return v >= 9.0 ? ELTEFEN.Shared.Severity.Critical
-        : v >= 7.0 ? ELTEFEN.Shared.Severity.High
-        : v >= 4.0 ? ELTEFEN.Shared.Severity.Medium
-        : v > 0.0 ? ELTEFEN.Shared.Severity.Low
-        : ELTEFEN.Shared.Severity.Info;
+      return v >= 9.0 ? ELTEFEN.Shared.Models.Severity.BLOCKER
+        : v >= 7.0 ? ELTEFEN.Shared.Models.Severity.HIGH
+        : v >= 4.0 ? ELTEFEN.Shared.Models.Severity.MEDIUM
+        : v > 0.0 ? ELTEFEN.Shared.Models.Severity.LOW
+        : ELTEFEN.Shared.Models.Severity.INFO;
     }
 
     // With neither a recognized level nor a score the issue is Info.
-    return ELTEFEN.Shared.Severity.Info;
+    return ELTEFEN.Shared.Models.Severity.INFO;
   }
 
   /// <summary>

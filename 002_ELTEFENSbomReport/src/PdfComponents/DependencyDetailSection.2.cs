@@ -1,5 +1,4 @@
 using System.Collections.Immutable;
-using ELTEFEN.SbomReport.Extensions;
 using ELTEFEN.SbomReport.Models;
 using ELTEFEN.Shared.Models;
 using QuestPDF;

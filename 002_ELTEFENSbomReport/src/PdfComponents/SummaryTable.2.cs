@@ -1,5 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using ELTEFEN.SbomReport.Extensions;
 using ELTEFEN.SbomReport.Models;
 using ELTEFEN.Shared.Models;
 using ELTEFEN.Shared.Services;

@@ -1,0 +1,33 @@
+using UglyToad.PdfPig;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ELTEFEN.Tests;
+
+/// <summary>A fresh output folder for one test, and the text of the PDFs written there.</summary>
+internal sealed class OutputFolder : IDisposable
+{
+    public string Path { get; } = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "eltefen-" + Guid.NewGuid().ToString("N"));
+
+    /// <summary>The -o value that writes each PDF into this folder.</summary>
+    public string Pattern => System.IO.Path.Combine(Path, "{0}.pdf");
+
+    public string[] Files => Directory.Exists(Path) ? Directory.GetFiles(Path, "*.pdf").Order().ToArray() : [];
+
+    public void Dispose()
+    {
+        if (Directory.Exists(Path))
+            Directory.Delete(Path, true);
+    }
+
+    public static string Data(string name) => System.IO.Path.Combine(AppContext.BaseDirectory, "Data", name);
+
+    /// <summary>Each page's words joined by single spaces.</summary>
+    public static string[] Pages(string file)
+    {
+        using var document = PdfDocument.Open(file);
+        return document.GetPages().Select(p => string.Join(' ', p.GetWords().Select(w => w.Text))).ToArray();
+    }
+
+    public static string Text(string file) => string.Join('\n', Pages(file));
+}
