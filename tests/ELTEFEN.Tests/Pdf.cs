@@ -31,3 +31,23 @@ internal sealed class OutputFolder : IDisposable
 
     public static string Text(string file) => string.Join('\n', Pages(file));
 }
+
+/// <summary>The SonarQube stand-in of stubs/SonarServer, started on a free port of 127.0.0.1.</summary>
+internal sealed class SonarStandIn : IAsyncDisposable
+{
+    private readonly Microsoft.AspNetCore.Builder.WebApplication _app;
+
+    private SonarStandIn(Microsoft.AspNetCore.Builder.WebApplication app) => _app = app;
+
+    public Uri Uri => new(_app.Urls.First());
+
+    public static async Task<SonarStandIn> StartAsync(string dataFile, string? token = null)
+    {
+        string[] args = ["--data", dataFile, "--urls", "http://127.0.0.1:0", "--Logging:LogLevel:Default=Warning"];
+        var app = SonarServer.SonarStub.Create(token is null ? args : [.. args, "--token", token]);
+        await app.StartAsync();
+        return new SonarStandIn(app);
+    }
+
+    public async ValueTask DisposeAsync() => await _app.DisposeAsync();
+}
