@@ -4,13 +4,12 @@ using ELTEFEN.Shared.Services;
 using QuestPDF.Fluent;
 using QuestPDF.Infrastructure;
 using Spectre.Console.Cli;
-using Spectre.Console;
 
 namespace ELTEFEN.SonarReport;
 
 internal class GenerateCommand : AsyncCommand<GenerateSettings>
 {
-    protected override async Task<int> ExecuteAsync(CommandContext context, GenerateSettings settings, CancellationToken cancellationToken)
+    public override async Task<int> ExecuteAsync(CommandContext context, GenerateSettings settings, CancellationToken cancellationToken)
     {
         // Ensure output directory exists
         var outputDirectory = Path.GetDirectoryName(settings.OutputFile);

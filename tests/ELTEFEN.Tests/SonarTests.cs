@@ -34,19 +34,10 @@ public class SonarTests
     public async Task FromSonar_WithoutUri_SaysSoAndWritesNothing()
     {
         using var output = new OutputFolder();
-        var console = Console.Out;
-        var written = new StringWriter();
-        Console.SetOut(written);
-        try
-        {
-            Assert.Equal(1, await new CommandApp<GenerateCommand>().RunAsync(["--from-sonar", "alpha=Alpha", "-o", output.Pattern]));
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
 
-        Assert.Equal("Sonar URI is missing", written.ToString().Trim());
+        var (code, text) = await ConsoleOutput.Of(() => new CommandApp<GenerateCommand>().RunAsync(["--from-sonar", "alpha=Alpha", "-o", output.Pattern]));
+
+        Assert.Equal((1, "Sonar URI is missing"), (code, text));
         Assert.Empty(output.Files);
     }
 

@@ -6,7 +6,7 @@ namespace ELTEFEN.SonarReport.Extensions
     {
         public static Severity? GetSeverity(this Issue issue)
         {
-            IssueImpacts? securityImpact = issue.Impacts.Where(i => i.SoftwareQuality == SoftwareQuality.SECURITY)
+            Impacts? securityImpact = issue.Impacts.Where(i => i.SoftwareQuality == SoftwareQuality.SECURITY)
                                                         .MaxBy(i => i.Severity);
 
             return securityImpact != null

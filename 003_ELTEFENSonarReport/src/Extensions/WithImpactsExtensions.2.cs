@@ -7,7 +7,7 @@ internal static class WithImpactsExtensions
 {
     public static Severity? GetSeverity(this IWithImpacts entity)
     {
-        var securityImpact = entity.Impacts.Where(i => i.SoftwareQuality == SoftwareQuality.Security).MaxBy(i => i.Severity);
+        var securityImpact = entity.Impacts.Where(i => i.SoftwareQuality == SoftwareQuality.SECURITY).MaxBy(i => i.Severity);
         return securityImpact is not null ? securityImpact.Severity : entity.Impacts.MaxBy(i => i.Severity)?.Severity;
     }
 }

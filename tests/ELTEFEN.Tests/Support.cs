@@ -51,3 +51,22 @@ internal sealed class SonarStandIn : IAsyncDisposable
 
     public async ValueTask DisposeAsync() => await _app.DisposeAsync();
 }
+
+internal static class ConsoleOutput
+{
+    /// <summary>Runs a command and returns its exit code with what it wrote to the console.</summary>
+    public static async Task<(int Code, string Text)> Of(Func<Task<int>> command)
+    {
+        var console = Console.Out;
+        var written = new StringWriter();
+        Console.SetOut(written);
+        try
+        {
+            return (await command(), written.ToString().Trim());
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+    }
+}
