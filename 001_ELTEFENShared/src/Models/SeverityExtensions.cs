@@ -1,5 +1,3 @@
-using ELTEFEN.Shared.Models;
-
 namespace ELTEFEN.Shared.Models;
 
 public static class SeverityExtensions
