@@ -14,7 +14,7 @@ internal class GenerateCommand : AsyncCommand<GenerateSettings>
     public override async Task<int> ExecuteAsync(CommandContext context, GenerateSettings settings, CancellationToken cancellationToken)
     {
         string? dir = Path.GetDirectoryName(settings.OutputFile);
-        if (dir is not null)
+        if (!string.IsNullOrEmpty(dir))
         {
             Directory.CreateDirectory(dir);
         }

@@ -19,7 +19,7 @@ internal class GenerateCommand : AsyncCommand<GenerateSettings>
     {
         // Creates the output file's parent folder before any PDF is written there.
         var dir = Path.GetDirectoryName(settings.OutputFile);
-        if (dir != null)
+        if (!string.IsNullOrEmpty(dir))
         {
             Directory.CreateDirectory(dir);
         }
@@ -38,7 +38,7 @@ internal class GenerateCommand : AsyncCommand<GenerateSettings>
         }
         
         QuestPDF.Settings.License = LicenseType.Professional;
-        QuestPDF.Settings.UseSystemFonts = false;
+        QuestPDF.Settings.UseEnvironmentFonts = false;
  
         IEnumerable<DependencyCheckReport[]> batches;
         // Without merging, each report is its own one-element batch. With merging, all reports

@@ -3,9 +3,9 @@ using Spectre.Console.Cli;
 
 internal class Program
 {
-    static void Main(string[] args)
+    static int Main(string[] args)
     {
         CommandApp<GenerateCommand>? commands = new();
-        commands.Run(args);
+        return commands.Run(args);
     }
 }

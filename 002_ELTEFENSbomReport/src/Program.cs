@@ -6,9 +6,9 @@ using ELTEFEN.SbomReport;
 
 class Program
 {
-    static void Main(string[] args)
+    static int Main(string[] args)
     {
         var app = new CommandApp<GenerateCommand>();
-        app.Run(args);
+        return app.Run(args);
     }
 }

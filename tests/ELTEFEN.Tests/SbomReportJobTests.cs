@@ -37,6 +37,16 @@ public class SbomReportJobTests
     }
 
     [Fact]
+    public async Task FromFile_WithAPlainFileNameAsOutput_WritesInTheCurrentFolder()
+    {
+        using var output = new OutputFolder();
+
+        Assert.Equal(0, await output.RunHere(() => new CommandApp<GenerateCommand>().RunAsync(["--from-file", Portail, "-o", "{0}.pdf"])));
+
+        Assert.EndsWith("ELTEFEN-SBOM-REVUE-PORTAIL.pdf", Assert.Single(output.Files));
+    }
+
+    [Fact]
     public void Merge_WritesOnePdfForAllProjects_WithProjectColumn()
     {
         using var output = new OutputFolder();

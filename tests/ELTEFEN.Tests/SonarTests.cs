@@ -35,7 +35,7 @@ public class SonarTests
     {
         using var output = new OutputFolder();
 
-        var (code, text) = await ConsoleOutput.Of(() => new CommandApp<GenerateCommand>().RunAsync(["--from-sonar", "alpha=Alpha", "-o", output.Pattern]));
+        var (code, text) = await ConsoleOutput.OfMain<GenerateCommand>("--from-sonar", "alpha=Alpha", "-o", output.Pattern);
 
         Assert.Equal((1, "Sonar URI is missing"), (code, text));
         Assert.Empty(output.Files);

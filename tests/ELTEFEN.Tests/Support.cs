@@ -20,6 +20,22 @@ internal sealed class OutputFolder : IDisposable
             Directory.Delete(Path, true);
     }
 
+    /// <summary>Runs a command from this folder, as a user runs it with `-o NAME.pdf` there.</summary>
+    public async Task<int> RunHere(Func<Task<int>> command)
+    {
+        Directory.CreateDirectory(Path);
+        var current = Directory.GetCurrentDirectory();
+        Directory.SetCurrentDirectory(Path);
+        try
+        {
+            return await command();
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(current);
+        }
+    }
+
     public static string Data(string name) => System.IO.Path.Combine(AppContext.BaseDirectory, "Data", name);
 
     /// <summary>Each page's words joined by single spaces.</summary>
@@ -69,4 +85,8 @@ internal static class ConsoleOutput
             Console.SetOut(console);
         }
     }
+
+    /// <summary>Runs the program that holds T through its Main, as a user starts it.</summary>
+    public static Task<(int Code, string Text)> OfMain<T>(params string[] args)
+        => Of(() => Task.FromResult((int)typeof(T).Assembly.EntryPoint!.Invoke(null, [args])!));
 }

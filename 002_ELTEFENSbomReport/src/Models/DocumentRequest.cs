@@ -25,7 +25,7 @@ internal class DocumentRequest
   /// projects that names that file.
   /// </summary>
   public readonly SortedDictionary<string, List<DependencyCheckIssue>> DependencyIssues = [];
-  public readonly HashSet<PackageReference> Packages = [];
+  public readonly HashSet<PackageReference> Packages = new(new PackageReference.EqualityComparer());
   public readonly GenerateSettings Settings;
 
   private readonly CqDocument _document;
