@@ -13,7 +13,7 @@ internal class GenerateCommand : AsyncCommand<GenerateSettings>
     {
         // Ensure output directory exists
         var outputDirectory = Path.GetDirectoryName(settings.OutputFile);
-        if (outputDirectory is not null)
+        if (!string.IsNullOrEmpty(outputDirectory))
             Directory.CreateDirectory(outputDirectory);
 
         if (settings.SonarUri is null)

@@ -20,7 +20,7 @@ internal class GenerateCommand : AsyncCommand<GenerateSettings>
     public override async Task<int> ExecuteAsync([NotNull] CommandContext context, [NotNull] GenerateSettings settings, CancellationToken cancellationToken)
     {
         string? outputDirectory = Path.GetDirectoryName(settings.OutputFile);
-        if (outputDirectory is not null)
+        if (!string.IsNullOrEmpty(outputDirectory))
             Directory.CreateDirectory(outputDirectory);
 
         if (settings.SonarUri is null)
@@ -42,7 +42,7 @@ internal class GenerateCommand : AsyncCommand<GenerateSettings>
 
         // QuestPDF needs a license type set before the first document is generated.
         Settings.License = LicenseType.Community;
-        Settings.UseSystemFonts = false; //cross-platform
+        Settings.UseEnvironmentFonts = false; //cross-platform
 
         // Each request gets a one-element project list together with the shared rules, issues and
         // settings.

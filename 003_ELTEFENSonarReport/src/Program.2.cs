@@ -4,9 +4,9 @@ namespace ELTEFEN.SonarReport;
 
 class Program
 {
-    static void Main(string[] args)
+    static int Main(string[] args)
     {
         var app = new CommandApp<GenerateCommand>();
-        app.Run(args);
+        return app.Run(args);
     }
 }

@@ -6,9 +6,9 @@ using Spectre.Console.Cli;
 
 static class Program
 {
-    static void Main(string[] args)
+    static int Main(string[] args)
     {
         var app = new CommandApp<ELTEFEN.SonarReport.GenerateCommand>();
-        app.Run(args);
+        return app.Run(args);
     }
 }

@@ -46,6 +46,16 @@ public class SonarReportTests : IAsyncLifetime
     }
 
     [Fact]
+    public async Task Report_WithAPlainFileNameAsOutput_WritesInTheCurrentFolder()
+    {
+        using var output = new OutputFolder();
+
+        Assert.Equal(0, await output.RunHere(() => new CommandApp<GenerateCommand>().RunAsync(["--sonar-uri", _server.Uri.ToString(), "-p", "alpha=Alpha", "-o", "{0}.pdf"])));
+
+        Assert.EndsWith("ELTEFEN-SONAR-REVUE-ALPHA.pdf", Assert.Single(output.Files));
+    }
+
+    [Fact]
     public async Task Exclude_LeavesTheRuleAndItsIssuesOut()
     {
         using var output = new OutputFolder();
@@ -78,7 +88,7 @@ public class SonarReportTests : IAsyncLifetime
     {
         using var output = new OutputFolder();
 
-        var (code, text) = await ConsoleOutput.Of(() => new CommandApp<GenerateCommand>().RunAsync(["-p", "alpha=Alpha", "-l", "java", "-o", output.Pattern]));
+        var (code, text) = await ConsoleOutput.OfMain<GenerateCommand>("-p", "alpha=Alpha", "-l", "java", "-o", output.Pattern);
 
         Assert.Equal((1, "Sonar URI is missing"), (code, text));
         Assert.Empty(output.Files);
