@@ -56,9 +56,8 @@ internal class DependencyDetailSection(DocumentRequest request, string dependenc
                 var alt = false;
 
                 // The dictionary indexer throws if the dependency has no entry, so the caller must
-                // pass a key present in DependencyIssues. The loop variable shadows the field,
-                // hence this.dependency.
-                foreach (var dependency in request.DependencyIssues[this.dependency])
+                // pass a key present in DependencyIssues.
+                foreach (var issue in request.DependencyIssues[dependency])
                 {
                     table.Cell()
                         .Element(container => (alt
@@ -70,19 +69,19 @@ internal class DependencyDetailSection(DocumentRequest request, string dependenc
                         col.Spacing(5);
                         col
                             .Item()
-                            .Hyperlink("https://web.nvd.nist.gov/view/vuln/detail?vulnId=" + dependency.Reference)
-                            .Text(dependency.Reference)
+                            .Hyperlink("https://web.nvd.nist.gov/view/vuln/detail?vulnId=" + issue.Reference)
+                            .Text(issue.Reference)
                             .FontColor(request.ColorPalette.Info.Background)
                             .Underline(true);
 
                         // False positives stay in the table but get a muted label under the link.
-                        if (dependency.FalsePositive)
+                        if (issue.FalsePositive)
                         {
                             col.Item().Text("FAUX-POSITIF").FontColor(request.ColorPalette.Muted);
                         }
                     });
                     
-                    var severity = dependency.Severity;
+                    var severity = issue.Severity;
 
                     table.Cell().Element(container => (alt
                                 ? container.Background(ColorPalette.AltRowColor)
@@ -102,7 +101,7 @@ internal class DependencyDetailSection(DocumentRequest request, string dependenc
 
                         // Null, empty or whitespace-only notes are skipped, leaving only the
                         // comment.
-                        if (!string.IsNullOrWhiteSpace(dependency.Notes))
+                        if (!string.IsNullOrWhiteSpace(issue.Notes))
                         {
                             col.Item()
                                 .CornerRadius(5)
@@ -123,11 +122,11 @@ internal class DependencyDetailSection(DocumentRequest request, string dependenc
                                     content
                                         .RelativeItem()
                                         .AlignMiddle()
-                                        .Text(dependency.Notes);
+                                        .Text(issue.Notes);
                                 });
                         }
 
-                        col.Item().Text(dependency.ReferenceComment);
+                        col.Item().Text(issue.ReferenceComment);
                     });
 
                     alt = !alt;

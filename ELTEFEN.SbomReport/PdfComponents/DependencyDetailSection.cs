@@ -61,28 +61,28 @@ internal class DependencyDetailSection : IComponent
                         .Element(ColorPalette.CellStyle);
                 }
 
-                foreach (DependencyCheckIssue dependency in _request.DependencyIssues[_dependency])
+                foreach (DependencyCheckIssue issue in _request.DependencyIssues[_dependency])
                 {
                     table.Cell().Element(AltCellStyle).Column(col =>
                     {
                         col.Spacing(5);
                         col.Item()
-                            .Hyperlink($"https://web.nvd.nist.gov/view/vuln/detail?vulnId={dependency.Reference}")
-                            .Text(dependency.Reference)
+                            .Hyperlink($"https://web.nvd.nist.gov/view/vuln/detail?vulnId={issue.Reference}")
+                            .Text(issue.Reference)
                             .FontColor(_request.ColorPalette.Info.Background).Underline();
 
-                        if (dependency.FalsePositive)
+                        if (issue.FalsePositive)
                             col.Item().Text("FAUX-POSITIF")
                                 .FontColor(_request.ColorPalette.Muted);
                     });
 
-                    Severity? severity = dependency.Impacts.MaxBy(i => i.Severity)?.Severity;
+                    Severity? severity = issue.Impacts.MaxBy(i => i.Severity)?.Severity;
 
                     table.Cell().Element(AltCellStyle).AlignCenter().Text(severity.GetName()).FontColor(severity.GetColor(_request.ColorPalette).Background);
                     table.Cell().Element(AltCellStyle).Column(col =>
                     {
                         col.Spacing(10);
-                        if (!string.IsNullOrWhiteSpace(dependency.Notes))
+                        if (!string.IsNullOrWhiteSpace(issue.Notes))
                         {
                             col.Item()
                                 .CornerRadius(5)
@@ -92,11 +92,11 @@ internal class DependencyDetailSection : IComponent
                                 {
                                     content.Spacing(5);
                                     content.ConstantItem(12).AlignMiddle().Svg(NoteIcon).FitWidth();
-                                    content.RelativeItem().AlignMiddle().Text(dependency.Notes);
+                                    content.RelativeItem().AlignMiddle().Text(issue.Notes);
                                 });
                         }
 
-                        col.Item().Text(dependency.ReferenceComment);
+                        col.Item().Text(issue.ReferenceComment);
                     });
 
                     alt = !alt;
