@@ -68,11 +68,11 @@ internal class GenerateCommand : AsyncCommand<GenerateSettings>
         QuestPDF.Settings.License = LicenseType.Professional;
         QuestPDF.Settings.UseEnvironmentFonts = false;
 
-        string?[][] split = settings.MergeReports
+        string[][] batches = settings.MergeReports
             ? [[.. settings.AllProjects.Keys]]
-            : settings.AllProjects.Keys.Select(k => new string?[] { k }).ToArray();
+            : settings.AllProjects.Keys.Select(k => new[] { k }).ToArray();
 
-        foreach (DocumentRequest request in split.Select(projects => new DocumentRequest(projects, allIssues, allPackages, settings)))
+        foreach (DocumentRequest request in batches.Select(projects => new DocumentRequest(projects, allIssues, allPackages, settings)))
         {
             request.CreateDocument().GeneratePdf(request.OutputFile);
             Console.WriteLine(request.OutputFile);
