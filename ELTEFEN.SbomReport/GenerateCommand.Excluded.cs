@@ -49,8 +49,7 @@ internal class GenerateCommand : AsyncCommand<GenerateSettings>
         }
         else
         {
-            IEnumerable<DependencyCheckReport[]> x = [[.. reports]];
-            batches = x;
+            batches = [[.. reports]];
         }
 
         foreach (var reportRequest in batches.Select(r => new DocumentRequest(r, settings)))

@@ -56,7 +56,7 @@ internal class DocumentRequest
         // Detail for each
         if (Settings.Overview is false && DependencyIssues.Count > 0)
         {
-            if (DependencyIssues.Keys.Count() > 3)
+            if (DependencyIssues.Count > 3)
                 body.Item().PageBreak();
             else
                 body.Item().PaddingBottom(20);

@@ -43,7 +43,7 @@ public class SonarClient : HttpClient
             var response = await this.GetFromJsonAsync<IssuesSearchResponse>(
                 QueryHelpers.AddQueryString("/api/issues/search", new Dictionary<string, string>()
                 {
-                    ["components"] = string.Join(',', projects!),
+                    ["components"] = string.Join(',', projects),
                     ["impactSoftwareQualities"] = "SECURITY",
                     ["impactSeverities"] = "BLOCKER,HIGH,MEDIUM",
                     ["issueStatuses"] = "OPEN",
@@ -84,7 +84,7 @@ public class SonarClient : HttpClient
             var response = await this.GetFromJsonAsync<RulesSearchResponse>(
                 QueryHelpers.AddQueryString("/api/rules/search", new Dictionary<string, string>()
                 {
-                    ["languages"] = string.Join(',', languages!),
+                    ["languages"] = string.Join(',', languages),
                     ["impactSoftwareQualities"] = "SECURITY",
                     ["impactSeverities"] = "BLOCKER,HIGH,MEDIUM",
                     ["ps"] = pageSize.ToString(),
