@@ -20,7 +20,7 @@ internal class AppSettings : BaseSettings
     public int? MaxDescriptionLength { get; set; } = 1200;
 
     /// <summary>
-    ///     Merge multiple reports into one file no matter the <see cref="BaseSettings.OutputFileName"/>
+    ///     Merge multiple reports into one file no matter the <see cref="BaseSettings.OutputFile"/>
     /// </summary>
     [CommandOption("--merge")]
     [DefaultValue(false)]
